@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using RoR2.Networking;
 using UnityEngine.Networking;
 using GameInventory = RoR2.Inventory;
 
@@ -64,8 +65,8 @@ namespace RoR2
     {
         public int equipmentIndex;
         public bool dirty;
-        public static void Serialize(NetworkWriter writer, EquipmentState state) => writer.WritePackedUInt32((uint)state.equipmentIndex);
-        public static EquipmentState Deserialize(NetworkReader reader) => new EquipmentState { equipmentIndex = (int)reader.ReadPackedUInt32() };
+        public static void Serialize(NetworkWriter writer, EquipmentState state) => writer.WritePackedIndex32(state.equipmentIndex);
+        public static EquipmentState Deserialize(NetworkReader reader) => new EquipmentState { equipmentIndex = reader.ReadPackedIndex32() };
     }
 
     public class Inventory
