@@ -21,13 +21,6 @@ namespace BepInEx
     }
 }
 
-namespace BepInEx.Configuration
-{
-    public class ConfigFile
-    {
-    }
-}
-
 namespace UnityEngine
 {
     public class MonoBehaviour

@@ -1,9 +1,6 @@
-using System.Runtime.CompilerServices;
 using BepInEx;
-using BepInEx.Configuration;
 using RoR2;
 using RoR2.Networking;
-using UnityEngine;
 using UnityEngine.Networking;
 
 namespace ExamplePlugin
