@@ -96,7 +96,7 @@ namespace RoR2.Networking
         public static void WriteItemStacks(this NetworkWriter writer, int[] itemStacks) => Array.ForEach(itemStacks, writer.WritePackedIndex32);
         public static void ReadItemStacks(this NetworkReader reader, int[] itemStacks)
         {
-            for (int i = 0; i < itemStacks.Length; i += 1)
+            for (int i = 0; i < itemStacks.Length; i++)
             {
                 itemStacks[i] = reader.ReadPackedIndex32();
             }

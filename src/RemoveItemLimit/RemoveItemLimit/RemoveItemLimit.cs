@@ -26,7 +26,7 @@ namespace ExamplePlugin
             bool flag4 = (b & 16) > 0;
             if (flag)
             {
-                NetworkExtensions.ReadItemStacks(reader, self.itemStacks);
+                reader.ReadItemStacks(self.itemStacks);
             }
             if (flag2)
             {
@@ -36,16 +36,16 @@ namespace ExamplePlugin
             {
                 byte b2 = reader.ReadByte();
                 self.itemAcquisitionOrder.Clear();
-                self.itemAcquisitionOrder.Capacity = (int)b2;
-                for (byte b3 = 0; b3 < b2; b3 += 1)
+                self.itemAcquisitionOrder.Capacity = b2;
+                for (byte b3 = 0; b3 < b2; b3++)
                 {
-                    self.itemAcquisitionOrder.Add((ItemIndex)NetworkExtensions.ReadPackedIndex32(reader));
+                    self.itemAcquisitionOrder.Add((ItemIndex)reader.ReadPackedIndex32());
                 }
             }
             if (flag4)
             {
                 uint slotCount = reader.ReadByte();
-                for (uint num = 0; num < slotCount; num += 1)
+                for (uint num = 0; num < slotCount; num++)
                 {
                     self.SetEquipmentInternal(EquipmentState.Deserialize(reader), num);
                 }
@@ -63,7 +63,7 @@ namespace ExamplePlugin
             {
                 num = 29U;
             }
-            for (int i = 0; i < self.equipmentStateSlots.Length; i += 1)
+            for (int i = 0; i < self.equipmentStateSlots.Length; i++)
             {
                 if (self.equipmentStateSlots[i].dirty)
                 {
@@ -78,7 +78,7 @@ namespace ExamplePlugin
             writer.Write((byte)num);
             if (flag)
             {
-                NetworkExtensions.WriteItemStacks(writer, self.itemStacks);
+                writer.WriteItemStacks(self.itemStacks);
             }
             if (flag2)
             {
@@ -88,15 +88,15 @@ namespace ExamplePlugin
             {
                 byte b = (byte)self.itemAcquisitionOrder.Count;
                 writer.Write(b);
-                for (byte b2 = 0; b2 < b; b2 += 1)
+                for (byte b2 = 0; b2 < b; b2++)
                 {
-                    NetworkExtensions.WritePackedIndex32(writer, (int)self.itemAcquisitionOrder[(int)b2]);
+                    writer.WritePackedIndex32((int)self.itemAcquisitionOrder[b2]);
                 }
             }
             if (flag4)
             {
                 writer.Write((byte)self.equipmentStateSlots.Length);
-                for (int num2 = 0; num2 < self.equipmentStateSlots.Length; num2 += 1)
+                for (int num2 = 0; num2 < self.equipmentStateSlots.Length; num2++)
                 {
                     EquipmentState.Serialize(writer, self.equipmentStateSlots[num2]);
                 }
@@ -104,7 +104,7 @@ namespace ExamplePlugin
             }
             if (!initialState)
             {
-                for (int num2 = 0; num2 < self.equipmentStateSlots.Length; num2 += 1)
+                for (int num2 = 0; num2 < self.equipmentStateSlots.Length; num2++)
                 {
                     self.equipmentStateSlots[num2].dirty = false;
                 }
