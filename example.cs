@@ -6,10 +6,10 @@ using UnityEngine.Networking;
 
 new ItemLimitRemoval().Awake();
 int[] indices = args.Select(int.Parse).ToArray();
-var server = new Inventory(indices.Append(255).Max() + 1);
+var server = new Inventory(indices.Max() + 1);
 foreach (int index in indices)
 {
-    server.itemStacks[index] += 1;
+    server.itemStacks[index]++;
     server.itemAcquisitionOrder.Add((ItemIndex)index);
 }
 var writer = new NetworkWriter();

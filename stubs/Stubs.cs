@@ -16,14 +16,7 @@ namespace BepInEx
         }
     }
 
-    public abstract class BaseUnityPlugin : UnityEngine.MonoBehaviour
-    {
-    }
-}
-
-namespace UnityEngine
-{
-    public class MonoBehaviour
+    public abstract class BaseUnityPlugin
     {
     }
 }
