@@ -14,10 +14,10 @@ namespace ExamplePlugin
         public const string PluginVersion = "1.0.0";
         public void Awake()
         {
-            On.RoR2.Inventory.OnSerialize += Remove;
-            On.RoR2.Inventory.OnDeserialize += Remove2;
+            On.RoR2.Inventory.OnSerialize += Inventory_OnSerialize;
+            On.RoR2.Inventory.OnDeserialize += Inventory_OnDeserialize;
         }
-        private void Remove2(On.RoR2.Inventory.orig_OnDeserialize orig, Inventory self, NetworkReader reader, bool initialState)
+        private void Inventory_OnDeserialize(On.RoR2.Inventory.orig_OnDeserialize orig, Inventory self, NetworkReader reader, bool initialState)
         {
             byte b = reader.ReadByte();
             bool flag = (b & 1) > 0;
@@ -56,7 +56,7 @@ namespace ExamplePlugin
                 self.HandleInventoryChanged();
             }
         }
-        private bool Remove(On.RoR2.Inventory.orig_OnSerialize orig, Inventory self, NetworkWriter writer, bool initialState)
+        private bool Inventory_OnSerialize(On.RoR2.Inventory.orig_OnSerialize orig, Inventory self, NetworkWriter writer, bool initialState)
         {
             uint num = self.syncVarDirtyBits;
             if (initialState)
