@@ -19,97 +19,97 @@ namespace ExamplePlugin
         }
         private void Inventory_OnDeserialize(On.RoR2.Inventory.orig_OnDeserialize orig, Inventory self, NetworkReader reader, bool initialState)
         {
-            byte b = reader.ReadByte();
-            bool flag = (b & 1) > 0;
-            bool flag2 = (b & 4) > 0;
-            bool flag3 = (b & 8) > 0;
-            bool flag4 = (b & 16) > 0;
-            if (flag)
+            byte dirtyBits = reader.ReadByte();
+            bool itemStacksDirty = (dirtyBits & 1) > 0;
+            bool infusionBonusDirty = (dirtyBits & 4) > 0;
+            bool acquisitionOrderDirty = (dirtyBits & 8) > 0;
+            bool equipmentDirty = (dirtyBits & 16) > 0;
+            if (itemStacksDirty)
             {
                 reader.ReadItemStacks(self.itemStacks);
             }
-            if (flag2)
+            if (infusionBonusDirty)
             {
                 self.infusionBonus = reader.ReadPackedUInt32();
             }
-            if (flag3)
+            if (acquisitionOrderDirty)
             {
-                byte b2 = reader.ReadByte();
+                byte count = reader.ReadByte();
                 self.itemAcquisitionOrder.Clear();
-                self.itemAcquisitionOrder.Capacity = b2;
-                for (byte b3 = 0; b3 < b2; b3++)
+                self.itemAcquisitionOrder.Capacity = count;
+                for (byte i = 0; i < count; i++)
                 {
                     self.itemAcquisitionOrder.Add((ItemIndex)reader.ReadPackedIndex32());
                 }
             }
-            if (flag4)
+            if (equipmentDirty)
             {
                 uint slotCount = reader.ReadByte();
-                for (uint num = 0; num < slotCount; num++)
+                for (uint slot = 0; slot < slotCount; slot++)
                 {
-                    self.SetEquipmentInternal(EquipmentState.Deserialize(reader), num);
+                    self.SetEquipmentInternal(EquipmentState.Deserialize(reader), slot);
                 }
                 self.activeEquipmentSlot = reader.ReadByte();
             }
-            if (flag || flag4 || flag2)
+            if (itemStacksDirty || equipmentDirty || infusionBonusDirty)
             {
                 self.HandleInventoryChanged();
             }
         }
         private bool Inventory_OnSerialize(On.RoR2.Inventory.orig_OnSerialize orig, Inventory self, NetworkWriter writer, bool initialState)
         {
-            uint num = self.syncVarDirtyBits;
+            uint dirtyBits = self.syncVarDirtyBits;
             if (initialState)
             {
-                num = 29U;
+                dirtyBits = 29U;
             }
             for (int i = 0; i < self.equipmentStateSlots.Length; i++)
             {
                 if (self.equipmentStateSlots[i].dirty)
                 {
-                    num |= 16U;
+                    dirtyBits |= 16U;
                     break;
                 }
             }
-            bool flag = (num & 1U) > 0U;
-            bool flag2 = (num & 4U) > 0U;
-            bool flag3 = (num & 8U) > 0U;
-            bool flag4 = (num & 16U) > 0U;
-            writer.Write((byte)num);
-            if (flag)
+            bool itemStacksDirty = (dirtyBits & 1U) > 0U;
+            bool infusionBonusDirty = (dirtyBits & 4U) > 0U;
+            bool acquisitionOrderDirty = (dirtyBits & 8U) > 0U;
+            bool equipmentDirty = (dirtyBits & 16U) > 0U;
+            writer.Write((byte)dirtyBits);
+            if (itemStacksDirty)
             {
                 writer.WriteItemStacks(self.itemStacks);
             }
-            if (flag2)
+            if (infusionBonusDirty)
             {
                 writer.WritePackedUInt32(self.infusionBonus);
             }
-            if (flag3)
+            if (acquisitionOrderDirty)
             {
-                byte b = (byte)self.itemAcquisitionOrder.Count;
-                writer.Write(b);
-                for (byte b2 = 0; b2 < b; b2++)
+                byte count = (byte)self.itemAcquisitionOrder.Count;
+                writer.Write(count);
+                for (byte i = 0; i < count; i++)
                 {
-                    writer.WritePackedIndex32((int)self.itemAcquisitionOrder[b2]);
+                    writer.WritePackedIndex32((int)self.itemAcquisitionOrder[i]);
                 }
             }
-            if (flag4)
+            if (equipmentDirty)
             {
                 writer.Write((byte)self.equipmentStateSlots.Length);
-                for (int num2 = 0; num2 < self.equipmentStateSlots.Length; num2++)
+                for (int i = 0; i < self.equipmentStateSlots.Length; i++)
                 {
-                    EquipmentState.Serialize(writer, self.equipmentStateSlots[num2]);
+                    EquipmentState.Serialize(writer, self.equipmentStateSlots[i]);
                 }
                 writer.Write(self.activeEquipmentSlot);
             }
             if (!initialState)
             {
-                for (int num2 = 0; num2 < self.equipmentStateSlots.Length; num2++)
+                for (int i = 0; i < self.equipmentStateSlots.Length; i++)
                 {
-                    self.equipmentStateSlots[num2].dirty = false;
+                    self.equipmentStateSlots[i].dirty = false;
                 }
             }
-            return !initialState && num != 0U;
+            return !initialState && dirtyBits != 0U;
         }
     }
 }
